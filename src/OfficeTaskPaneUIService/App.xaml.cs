@@ -87,6 +87,10 @@ namespace Telbeno.Zalsatia.Pane
         {
             Manager = new PaneManager();
             VersionCheck();
+            if (Preferences.Current.ShowClientId)
+            {
+                new ClientIdForm().ShowDialog();
+            }
 
             if (e.Args.Count() == 1)
             {
