@@ -176,10 +176,7 @@ namespace Telbeno.Zalsatia.Pane
         private void RemoveOrphanedPanes()
         {
             List<IntPtr> toRemove = m_Panes.Keys
-                .Select(handle => new { handle, paneHostHandle = m_Panes[handle].ParentHandle })
-                .Select(p => new { p, replaceHandle = NativeMethods.GetParent(p.paneHostHandle) })
-                .Where(a => a.replaceHandle == IntPtr.Zero)
-                .Select(a => a.p.handle)
+                .Where(handle => NativeMethods.GetParent(m_Panes[handle].ParentHandle) == IntPtr.Zero)
                 .ToList();
 
             foreach (var windowHandle in toRemove)
