@@ -139,7 +139,7 @@ namespace Telbeno.Zalsatia.Pane
 
             RightPane paneControl = new RightPane(notifier, appType)
             {
-                BorderBrush = new Media.SolidColorBrush(Media.Color.FromRgb(0xFF,0x00,0x00)),
+                BorderBrush = new Media.SolidColorBrush(Media.Colors.Red),
             };
 
             handleSource.RootVisual = paneControl;
