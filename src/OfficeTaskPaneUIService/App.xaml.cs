@@ -50,15 +50,14 @@ namespace Telbeno.Zalsatia.Pane
                             {
                                 if (endpoint.Name != "ZalsatiaUsaNetPipe")
                                 {
-                                    string temp = endpoint.Address.ToString();
-                                    baseAddresses.Add(new Uri(temp));
+                                    baseAddresses.Add(new Uri(endpoint.Address.ToString()));
                                 }
                             }
                         }
 
                         if (ConfigurationManager.AppSettings["UsaBusinessServiceBaseAddress"] != null)
                         {
-                            endpointAddress.Append(ConfigurationManager.AppSettings["UsaBusinessServiceBaseAddress"].ToString());
+                            endpointAddress.Append(ConfigurationManager.AppSettings["UsaBusinessServiceBaseAddress"]);
                             endpointAddress.AppendFormat(".{0}.{1}", Environment.UserDomainName, Environment.UserName);
                             baseAddresses.Add(new Uri(endpointAddress.ToString()));
                         }
